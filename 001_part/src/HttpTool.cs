@@ -1,0 +1,202 @@
+using System;
+using System.Net;
+using System.Text;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using BrasaNor;
+
+/// <summary>
+/// Lazily created singleton that posts form data and dispatches success or error callbacks keyed by
+/// postName.
+/// </summary>
+public class HttpTool
+{
+    private string _param;
+    private string _postName;
+    private Action _outTimeAct;
+    private static HttpTool _instance;
+    private Dictionary<string, Action<string>> _errorDictionary = new Dictionary<string, Action<string>>();
+    private Dictionary<string, Action<string>> _successDictionary = new Dictionary<string, Action<string>>();
+
+    public static HttpTool Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new HttpTool();
+            }
+            return _instance;
+        }
+    }
+    public void Post(string url, string postName, string param, Action<string> errorAction = null, Action<string> successAction = null)
+    {
+        HttpWebRequest _webRequest = (HttpWebRequest)WebRequest.Create(new Uri(url + @"/" + postName + ".json"));
+        // Only one body and one timeout action are held; a second Post before completion replaces
+        // them.
+        _param = param;
+        _postName = postName;
+        if (errorAction != null)
+        {
+            _errorDictionary.Add(postName, errorAction);
+        }
+        if (successAction != null)
+        {
+            _successDictionary.Add(postName, successAction);
+        }
+        _webRequest.ProtocolVersion = HttpVersion.Version11;
+        _webRequest.AutomaticDecompression = DecompressionMethods.None;
+        _webRequest.Method = "POST";
+        _webRequest.ContentType = "application/x-www-form-urlencoded";
+        _webRequest.KeepAlive = false;
+        _webRequest.Proxy = null;
+        var timeOut = 0;
+        // Each half-second tick increments the counter, so the request is aborted after 30 ticks,
+        // about 15 seconds.
+        _outTimeAct = delegate
+        {
+            timeOut++;
+            if (timeOut >= 30)
+            {
+                OnTimeOut(_webRequest);
+            }
+        };
+        _webRequest.BeginGetRequestStream(GetRequestStreamCallback, _webRequest);
+        // The timeout is registered after the request starts, and is applied on the next tick;
+        // AdGameObject.Instance must already exist.
+        AdGameObject.Instance.AddAction(_outTimeAct);
+    }
+
+    void GetRequestStreamCallback(IAsyncResult ar)
+    {
+        HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
+        try
+        {
+            Stream postStream = request.EndGetRequestStream(ar);
+            // The body is sent as UTF-8 bytes of the given form string.
+            byte[] bytes = System.Text.UTF8Encoding.UTF8.GetBytes(_param);
+            postStream.Write(bytes, 0, bytes.Length);
+            postStream.Close();
+            request.BeginGetResponse(OnRequestServerResponse, request);
+        }
+        catch (Exception m)
+        {
+            OnHttpError(request);
+            // The error callbacks run before the exception is rethrown on the callback thread.
+            throw m;
+        }
+    }
+
+    void OnRequestServerResponse(IAsyncResult ar)
+    {
+        HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
+        try
+        {
+            HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(ar);
+            OnResponseReceived(response, request);
+        }
+        catch (Exception m)
+        {
+            OnHttpError(request);
+            throw m;
+        }
+    }
+    void OnResponseReceived(HttpWebResponse response, HttpWebRequest request)
+    {
+        // Stops the timeout before reading the response so it cannot abort a finished request.
+        AdGameObject.Instance.RemoveAction(_outTimeAct);
+        if (response.StatusCode == HttpStatusCode.OK)
+        {
+            var stream = response.GetResponseStream();
+            StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
+            string content = sr.ReadToEnd();
+            var df = JSON.Parse(content);
+            var data = df["data"];
+            Debug.Log(content);
+
+            // Success needs both HTTP 200 and resultCode 1 in the JSON; otherwise the error path
+            // runs.
+            if ((int)df["resultCode"] == 1)
+            {
+                foreach (var item in _successDictionary)
+                {
+                    // Callbacks match when the request URI contains the key, so a short key can
+                    // also match a longer postName.
+                    if (request.RequestUri.ToString().Contains(item.Key))
+                    {
+                        if (item.Value != null)
+                        {
+                            item.Value(data.ToString());
+                        }
+                    }
+                }
+                // All pending callbacks are dropped after one response, including those for other
+                // posts.
+                _errorDictionary.Clear();
+                _successDictionary.Clear();
+            }
+            else
+            {
+                OnHttpError(request);
+            }
+        }
+        else
+        {
+            OnHttpError(request);
+        }
+    }
+    void OnHttpError(HttpWebRequest request)
+    {
+        AdGameObject.Instance.RemoveAction(_outTimeAct);
+        LogTool.Log("HttpError " + request.RequestUri.ToString());
+        foreach (var item in _errorDictionary)
+        {
+            if (request.RequestUri.ToString().Contains(item.Key))
+            {
+                if (item.Value != null)
+                {
+                    // Error callbacks receive an empty string for HTTP-level failures.
+                    item.Value(string.Empty);
+                }
+            }
+        }
+        _errorDictionary.Clear();
+        _successDictionary.Clear();
+    }
+
+    /// <summary>
+    /// Variant taking a JSON text whose interfaceName selects which error callbacks run and is
+    /// passed to them.
+    /// </summary>
+    void OnHttpError(string request)
+    {
+        var jsonNode = JSON.Parse(request);
+        var interfaceName = (string)jsonNode["interfaceName"];
+
+        AdGameObject.Instance.RemoveAction(_outTimeAct);
+
+        foreach (var item in _errorDictionary)
+        {
+            if (interfaceName.Contains(item.Key))
+            {
+                if (item.Value != null)
+                {
+                    item.Value(interfaceName);
+                }
+            }
+        }
+        _errorDictionary.Clear();
+        _successDictionary.Clear();
+    }
+    /// <summary>
+    /// Abort makes the pending EndGetResponse throw, which goes through OnHttpError and reports the
+    /// error callbacks.
+    /// </summary>
+    void OnTimeOut(HttpWebRequest request)
+    {
+        AdGameObject.Instance.RemoveAction(_outTimeAct);
+        LogTool.Log("OnTimeOut " + request.RequestUri.ToString());
+        request.Abort();
+    }
+}

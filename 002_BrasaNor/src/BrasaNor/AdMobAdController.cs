@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using GoogleMobileAds.Api;
+
+namespace BrasaNor
+{
+    /// <summary>
+    /// Singleton that keeps one AdMob wrapper per placement id and passes their results up to
+    /// AdsGroupController.
+    /// </summary>
+    public class AdMobAdController
+    {
+        private static AdMobAdController _instance = new AdMobAdController();
+
+        private bool _isInit;
+        
+
+        private Dictionary<string, AdMobPageUnit> _adMobPageUnits = new Dictionary<string, AdMobPageUnit>();
+
+        private Dictionary<string, AdMobVideoUnit> _adMobVedioUnits = new Dictionary<string, AdMobVideoUnit>();
+
+        public static AdMobAdController Instance
+        {
+            get { return _instance; }
+        }
+
+        /// <summary>
+        /// Runs once; every other method does nothing until Init has been called.
+        /// </summary>
+        public void Init()
+        {
+            if (_isInit)
+                return;
+
+            _isInit = true;
+            MobileAds.Initialize(SdkIds.AdMobId);
+        }
+
+
+        public void ShowAds(AdsType adsType, int unitId, string placementId)
+        {
+            if (!_isInit)
+                return;
+            switch (adsType)
+            {
+                case AdsType.PAGE:
+                    AdMobPageUnit pageUnit;
+                    _adMobPageUnits.TryGetValue(placementId, out pageUnit);
+                    if (pageUnit != null)
+                        pageUnit.StartShow(unitId);
+                    break;
+                case AdsType.VIDEO:
+                    AdMobVideoUnit vedioUnit;
+                    _adMobVedioUnits.TryGetValue(placementId, out vedioUnit);
+                    if (vedioUnit != null)
+                        vedioUnit.StartShow(unitId);
+                    break;
+            }
+        }
+
+        public void LoadAds(AdsType adsType, string placementId)
+        {
+            if (!_isInit)
+                return;
+
+            // Any interstitial for this placement is destroyed and rebuilt before loading, so each
+            // load uses a new object; video wrappers are reused.
+            DestroyAd(adsType, placementId);
+            IsHaveUnit(adsType, placementId);
+            switch (adsType)
+            {
+                case AdsType.PAGE:
+                    AdMobPageUnit pageUnit;
+                    _adMobPageUnits.TryGetValue(placementId, out pageUnit);
+                    // IsHaveUnit above guarantees an entry exists, so the lookup cannot return
+                    // null here.
+                    pageUnit.StartLoad();
+                    break;
+                case AdsType.VIDEO:
+                    AdMobVideoUnit vedioUnit;
+                    _adMobVedioUnits.TryGetValue(placementId, out vedioUnit);
+                    vedioUnit.StartLoad();
+                    break;
+            }
+        }
+
+
+        public void DestroyAd(AdsType adsType, string placementId)
+        {
+            if (!_isInit)
+                return;
+            switch (adsType)
+            {
+                
+                // Only interstitials are destroyed; the video wrapper wraps a shared SDK instance
+                // and is kept.
+                case AdsType.PAGE:
+                    AdMobPageUnit pageUnit;
+                    _adMobPageUnits.TryGetValue(placementId, out pageUnit);
+                    if (pageUnit != null)
+                    {
+                        pageUnit.DestroyAd();
+                        _adMobPageUnits.Remove(placementId);
+                    }
+
+                    break;
+               
+            }
+        }
+
+
+        /// <summary>
+        /// Creates the wrapper for a placement if missing; existing ones are left as they are.
+        /// </summary>
+        private void IsHaveUnit(AdsType adsType, string placementId)
+        {
+            switch (adsType)
+            {
+            
+                case AdsType.PAGE:
+                    if (!_adMobPageUnits.ContainsKey(placementId))
+                    {
+                        AdMobPageUnit unit = new AdMobPageUnit(placementId);
+                        _adMobPageUnits.Add(placementId, unit);
+                    }
+
+                    break;
+                case AdsType.VIDEO:
+                    if (!_adMobVedioUnits.ContainsKey(placementId))
+                    {
+                        AdMobVideoUnit unit = new AdMobVideoUnit(placementId);
+                        _adMobVedioUnits.Add(placementId, unit);
+                    }
+
+                    break;
+            }
+        }
+
+
+        public bool IsAdReady(AdsType adsType, string placementId)
+        {
+            if (!_isInit)
+                return false;
+            switch (adsType)
+            {
+             
+                case AdsType.PAGE:
+                    AdMobPageUnit pageUnit;
+                    _adMobPageUnits.TryGetValue(placementId, out pageUnit);
+                    return pageUnit != null && pageUnit.IsAdReady();
+                case AdsType.VIDEO:
+                    AdMobVideoUnit vedioUnit;
+                    _adMobVedioUnits.TryGetValue(placementId, out vedioUnit);
+                    return vedioUnit != null && vedioUnit.IsAdReady();
+            }
+
+            return false;
+        }
+
+        public void OnAdLoadReady(string placementId)
+        {
+            if (!_isInit)
+                return;
+
+            AdsGroupController.Instance.OnPlacementReady(placementId);
+        }
+
+        public void OnAdLoadError(string placementId, bool isNoFill)
+        {
+            if (!_isInit)
+                return;
+            AdsGroupController.Instance.OnPlacementLoadError(placementId, isNoFill);
+        }
+
+        public void OnAdClosed(int unitId, bool success)
+        {
+            if (!_isInit)
+                return;
+            AdsGroupController.Instance.OnUnitClosed(unitId,success);
+        }
+    }
+}

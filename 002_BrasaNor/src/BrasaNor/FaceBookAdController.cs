@@ -1,0 +1,166 @@
+using System.Collections.Generic;
+using UnityEngine;
+using AudienceNetwork;
+using BrasaNor;
+
+namespace BrasaNor
+{
+/// <summary>
+/// One Facebook Audience Network wrapper per placement and type, created on demand and removed
+/// after close.
+/// </summary>
+public class FaceBookAdController
+{
+    private static FaceBookAdController _instance = new FaceBookAdController();
+
+    public static FaceBookAdController Instance
+    {
+        get
+        {
+            return _instance;
+        }
+    }
+
+    private readonly Dictionary<string, FaceBookPageUnit> _pageUnitses = new Dictionary<string, FaceBookPageUnit>();
+    private readonly Dictionary<string, FaceBookVideoUnit> _vedioUnitses = new Dictionary<string, FaceBookVideoUnit>();
+
+    public FaceBookAdController()
+    {
+
+    }
+
+    public void ShowAds(AdsType adsType, int unitId, string placementID)
+    {
+        switch (adsType)
+        {
+            case AdsType.Page:
+                FaceBookPageUnit pageUnit;
+                _pageUnitses.TryGetValue(placementID, out pageUnit);
+                if (pageUnit != null)
+                {
+                    pageUnit.StartShow(unitId);
+                }
+                break;
+            case AdsType.Vedio:
+                FaceBookVideoUnit unit;
+                _vedioUnitses.TryGetValue(placementID, out unit);
+                if (unit != null)
+                {
+                    unit.StartShow(unitId);
+                }
+                break;
+            default:
+                break;
+        }
+    }
+
+    /// <summary>
+    /// IsHaveUnit guarantees the dictionary entry exists, so the lookups below never come back null
+    /// for Page or Vedio.
+    /// </summary>
+    public void LoadAds(AdsType adsType, string placementId)
+    {
+        IsHaveUnit(adsType, placementId);
+        switch (adsType)
+        {
+            case AdsType.Page:
+                FaceBookPageUnit pageUnit;
+                _pageUnitses.TryGetValue(placementId, out pageUnit);
+                pageUnit.StartLoad();
+                break;
+            case AdsType.Vedio:
+                FaceBookVideoUnit unit;
+                _vedioUnitses.TryGetValue(placementId, out unit);
+                unit.StartLoad();
+                break;
+            default:
+                break;
+        }
+    }
+
+    private void IsHaveUnit(AdsType adsType, string placementId)
+    {
+        switch (adsType)
+        {
+            case AdsType.Page:
+                if (!_pageUnitses.ContainsKey(placementId))
+                {
+                    var pageUnit = new FaceBookPageUnit(placementId);
+                    _pageUnitses.Add(placementId, pageUnit);
+                }
+                break;
+            case AdsType.Vedio:
+                if (!_vedioUnitses.ContainsKey(placementId))
+                {
+                    var unit = new FaceBookVideoUnit(placementId);
+                    _vedioUnitses.Add(placementId, unit);
+                }
+                break;
+            default:
+                break;
+        }
+    }
+
+    public bool IsAdReady(AdsType adsType, string placementId)
+    {
+        switch (adsType)
+        {
+            case AdsType.Page:
+                FaceBookPageUnit pageUnit;
+                _pageUnitses.TryGetValue(placementId, out pageUnit);
+                return pageUnit != null && pageUnit.IsAdReady();
+            case AdsType.Vedio:
+                FaceBookVideoUnit unit;
+                _vedioUnitses.TryGetValue(placementId, out unit);
+                return unit != null && unit.IsAdReady();
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// After removal, the next LoadAds builds a fresh SDK object, because a disposed interstitial
+    /// or rewarded ad is not reused.
+    /// </summary>
+    public void DestroyAd(AdsType adsType, string placementId)
+    {
+        switch (adsType)
+        {
+            case AdsType.Page:
+                FaceBookPageUnit pageUnit;
+                _pageUnitses.TryGetValue(placementId, out pageUnit);
+                if (pageUnit != null)
+                {
+                    pageUnit.DestroyAd();
+                    _pageUnitses.Remove(placementId);
+                }
+                break;
+            case AdsType.Vedio:
+                FaceBookVideoUnit unit;
+                _vedioUnitses.TryGetValue(placementId, out unit);
+                if (unit != null)
+                {
+                    unit.DestroyAd();
+                    _vedioUnitses.Remove(placementId);
+                }
+                break;
+            default:
+                break;
+        }
+    }
+
+    public void OnAdLoadReady(string placementId)
+    {
+        AdsGroupController.Instance.OnPlacementReady(placementId);
+    }
+
+    public void OnAdLoadError(string placementId, bool isNoFill)
+    {
+        AdsGroupController.Instance.OnPlacementLoadError(placementId, isNoFill);
+    }
+
+    public void OnAdClosed(int unitId, bool success)
+    {
+        AdsGroupController.Instance.OnUnitClosed(unitId, success);
+    }
+}
+}
