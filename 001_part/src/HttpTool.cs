@@ -150,7 +150,12 @@ public class HttpTool
     {
         AdGameObject.Instance.RemoveAction(_outTimeAct);
         LogTool.Log("HttpError " + request.RequestUri.ToString());
-        foreach (var item in _errorDictionary)
+        // The callbacks are taken and both dictionaries cleared before any of them runs, so an
+        // error callback that posts again registers its own callbacks anew.
+        var errorCallbacks = new List<KeyValuePair<string, Action<string>>>(_errorDictionary);
+        _errorDictionary.Clear();
+        _successDictionary.Clear();
+        foreach (var item in errorCallbacks)
         {
             if (request.RequestUri.ToString().Contains(item.Key))
             {
@@ -161,8 +166,6 @@ public class HttpTool
                 }
             }
         }
-        _errorDictionary.Clear();
-        _successDictionary.Clear();
     }
 
     /// <summary>
