@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace BrasaNor.Tests
+{
+    /// <summary>
+    /// GetAdDataFromSever through the real HttpTool and the config server stand-in on this machine.
+    /// </summary>
+    public class ServerTableTests
+    {
+        [Fact]
+        public void ServerTablesAreUsedWhenTheVersionGatePasses()
+        {
+            var ads = Host.Start(false);
+            using (Serve(ads, "9,1"))
+            {
+                GetTables(ads);
+            }
+            Assert.NotNull(ads.GetScene("srv_level_end"));
+            Assert.Null(ads.GetScene("level_end"));
+
+            var shown = 0;
+            ads.LoadAds("srv_level_end", false);
+            Host.Frames(1);
+            ads.ShowAds("srv_level_end", (success, unit) => shown = unit.AdsUnitsData.id);
+            Assert.Equal(21, shown);
+        }
+
+        [Fact]
+        public void AVersionOutsideTheGateGivesTheBundledTables()
+        {
+            // The bundled version is 3: "a,b" passes for a > 3 >= b.
+            var ads = Host.Start(false);
+            using (Serve(ads, "3,1"))
+            {
+                GetTables(ads);
+            }
+            Assert.NotNull(ads.GetScene("level_end"));
+            Assert.Null(ads.GetScene("srv_level_end"));
+        }
+
+        [Fact]
+        public void TwoFailedPostsFallBackToTheBundledTables()
+        {
+            // The server answers resultCode 0 for a game it has no tables for.
+            var ads = Host.Start(false);
+            string log;
+            using (Serve(ads, "9,1"))
+            {
+                Setting(ads).appID = "9999";
+                log = Host.Log(() => GetTables(ads));
+            }
+            Assert.Equal(2, Regex.Matches(log, "HttpError").Count);
+            Assert.NotNull(ads.GetScene("level_end"));
+
+            // No server at all.
+            ads = Host.Start(false);
+            Setting(ads).mainServer = "http://127.0.0.1:" + FreePort();
+            log = Host.Log(() => GetTables(ads));
+            Assert.Equal(2, Regex.Matches(log, "HttpError").Count);
+            Assert.NotNull(ads.GetScene("level_end"));
+        }
+
+        private static AdsSettingData Setting(AdsGroupController ads)
+        {
+            return (AdsSettingData)Host.Private(ads, "_adsSetting");
+        }
+
+        /// <summary>
+        /// A config server on a free port with the sample tables under the given version, and the
+        /// settings pointed at it.
+        /// </summary>
+        private static IDisposable Serve(AdsGroupController ads, string version)
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var tables = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "2001.json")));
+            tables["version"] = version;
+            File.WriteAllText(Path.Combine(folder, Setting(ads).appID + ".json"), tables.ToString());
+            var port = FreePort();
+            Setting(ads).mainServer = "http://127.0.0.1:" + port;
+            return new ConfigServer(port, folder);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Asks for the tables and steps frames until they are built; the answers come on the
+        /// network's threads.
+        /// </summary>
+        private static void GetTables(AdsGroupController ads)
+        {
+            ads.GetAdDataFromSever();
+            for (var i = 0; i < 100 && !ads.IsInitComplete(); i++)
+            {
+                Thread.Sleep(100);
+                PlayerLoop.Step(0.5f);
+            }
+            Assert.True(ads.IsInitComplete());
+            // The tables are built just after IsInitComplete turns true.
+            Thread.Sleep(100);
+        }
+    }
+}
