@@ -52,71 +52,21 @@ namespace GoogleMobileAds.Api
         public double Amount { get; set; }
     }
 
-    public class InterstitialAd
-    {
-        private readonly string _adUnitId;
-        private bool _isLoaded;
-
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
-
-        public InterstitialAd(string adUnitId)
-        {
-            _adUnitId = adUnitId;
-        }
-
-        public void LoadAd(AdRequest request)
-        {
-            var error = AdServer.Load(_adUnitId, request.TestDevices);
-            _isLoaded = error == null;
-            if (_isLoaded) OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = error });
-        }
-
-        public bool IsLoaded()
-        {
-            return _isLoaded;
-        }
-
-        public void Show()
-        {
-            if (!_isLoaded) return;
-            _isLoaded = false;
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
-        }
-
-        public void Destroy()
-        {
-            _isLoaded = false;
-        }
-    }
-
     /// <summary>
-    /// The one rewarded video ad of the app, loaded for one ad unit id at a time.
+    /// What both kinds of ad share: a load that AdServer answers at once, and a show that runs
+    /// from the opening to the close.
     /// </summary>
-    public class RewardBasedVideoAd
+    public abstract class AdMobAd
     {
-        private static RewardBasedVideoAd _instance;
         private bool _isLoaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdStarted;
-        public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public static RewardBasedVideoAd Instance
-        {
-            get { return _instance ?? (_instance = new RewardBasedVideoAd()); }
-        }
-
-        public void LoadAd(AdRequest request, string adUnitId)
+        protected void Load(string adUnitId, AdRequest request)
         {
             var error = AdServer.Load(adUnitId, request.TestDevices);
             _isLoaded = error == null;
@@ -134,9 +84,64 @@ namespace GoogleMobileAds.Api
             if (!_isLoaded) return;
             _isLoaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Play();
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void Play()
+        {
+        }
+
+        protected void Unload()
+        {
+            _isLoaded = false;
+        }
+    }
+
+    public class InterstitialAd : AdMobAd
+    {
+        private readonly string _adUnitId;
+
+        public InterstitialAd(string adUnitId)
+        {
+            _adUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load(_adUnitId, request);
+        }
+
+        public void Destroy()
+        {
+            Unload();
+        }
+    }
+
+    /// <summary>
+    /// The one rewarded video ad of the app, loaded for one ad unit id at a time.
+    /// </summary>
+    public class RewardBasedVideoAd : AdMobAd
+    {
+        private static RewardBasedVideoAd _instance;
+
+        public event EventHandler<EventArgs> OnAdStarted;
+        public event EventHandler<Reward> OnAdRewarded;
+
+        public static RewardBasedVideoAd Instance
+        {
+            get { return _instance ?? (_instance = new RewardBasedVideoAd()); }
+        }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            Load(adUnitId, request);
+        }
+
+        protected override void Play()
+        {
             OnAdStarted?.Invoke(this, EventArgs.Empty);
             OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -42,8 +42,8 @@ namespace BrasaNor
             if (AdsUnitsData.type == (int) AdsType.PAGE && AdsGroupController.Instance.NoPage) return;
 
             // Units still inside their no-fill wait are skipped so a placement without fill is not
-            // requested again right away.
-            if (IsInLoad || IsAdReady() || IsInNoFillWithRefreshNoFillState())
+            // requested again right away; a destroyed unit is not loaded again.
+            if (IsInLoad || IsDestroy || IsAdReady() || IsInNoFillWithRefreshNoFillState())
                 return;
             _loadTimes++;
 
