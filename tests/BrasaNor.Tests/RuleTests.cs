@@ -193,12 +193,13 @@ namespace BrasaNor.Tests
             ads.SetCanCancelWaitTime(2, () => calls.Add("canCancel"));
             ads.LoadAds("level_end", false);
             ads.WaitAdsReady("level_end", () => calls.Add("ready"), null, 4, () => calls.Add("outTime"), false);
+            // The hook falls due from the third tick on, and fires once.
             Host.Frames(4);
             Assert.Equal(new[] { "canCancel" }, calls);
             Host.Frames(1);
             Assert.Equal(new[] { "canCancel", "outTime" }, calls);
 
-            // The hook was one-shot; with both units in no-fill the wait ends early.
+            // With both units in no-fill the wait ends long before its 100 ticks.
             calls.Clear();
             ads = Host.Start();
             AdServer.NoFill.UnionWith(new[] { "fb_page_1", "admob_page_1" });
