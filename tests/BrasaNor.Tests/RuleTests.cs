@@ -248,6 +248,24 @@ namespace BrasaNor.Tests
         }
 
         [Fact]
+        public void APriorUnitThatTheCloseReloadsIsShownAgainOnEachWrapper()
+        {
+            var results = new List<string>();
+            foreach (var (scene, unitId) in new[] { ("level_end", 1), ("level_end", 2), ("double_reward", 3) })
+            {
+                var ads = Host.Start();
+                ads.GetAdUnitById(unitId).AdsUnitsData.prior = 1;
+                if (unitId == 2) AdServer.NoFill.Add("fb_page_1");
+                ads.LoadAds(scene, false);
+                Host.Frames(2);
+                ads.ShowAds(scene, (success, unit) => results.Add(success + " " + unit.AdsUnitsData.id));
+                // closeLoad 1 has loaded the unit again inside the close.
+                ads.ShowAds(scene, (success, unit) => results.Add(success + " " + unit.AdsUnitsData.id));
+            }
+            Assert.Equal(new[] { "True 1", "True 1", "True 2", "True 2", "True 3", "True 3" }, results);
+        }
+
+        [Fact]
         public void RewardedVideosCountThroughSaveDataWithEventsAtMilestones()
         {
             SaveData.SetSecretString("VideoTimes", "2");

@@ -77,9 +77,9 @@ namespace BrasaNor
         protected override void AdClosed(bool isShowSuccess)
         {
             base.AdClosed(isShowSuccess);
-            AdMobAdController.Instance.OnAdClosed(UnitId,isShowSuccess);
             // The interstitial is discarded after every close; the next LoadAds builds a new one.
             AdMobAdController.Instance.DestroyAd(AdsType.PAGE,PlacementId);
+            AdMobAdController.Instance.OnAdClosed(UnitId,isShowSuccess);
         }
 
         private void HandleOnAdLoaded(object sender, EventArgs args)

@@ -96,8 +96,8 @@ public class FaceBookPageUnit : AdBase
     protected override void AdClosed(bool isShowSuccess)
     {
         base.AdClosed(isShowSuccess);
-        FaceBookAdController.Instance.OnAdClosed(UnitId, true);
         FaceBookAdController.Instance.DestroyAd(AdsType.Page,PlacementId);
+        FaceBookAdController.Instance.OnAdClosed(UnitId, true);
     }
 }
 }

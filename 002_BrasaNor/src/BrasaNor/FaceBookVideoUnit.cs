@@ -102,8 +102,8 @@ public class FaceBookVideoUnit : AdBase
     protected override void AdClosed(bool isShowSuccess)
     {
         base.AdClosed(isShowSuccess);
-        FaceBookAdController.Instance.OnAdClosed(UnitId, isShowSuccess);
         FaceBookAdController.Instance.DestroyAd(AdsType.Vedio, PlacementId);
+        FaceBookAdController.Instance.OnAdClosed(UnitId, isShowSuccess);
     }
 }
 }
