@@ -6,19 +6,15 @@ using UnityEngine;
 
 namespace AudienceNetwork
 {
-    public class InterstitialAd
+    /// <summary>
+    /// What both kinds of ad share: a load that AdServer answers at once, and one show a load.
+    /// </summary>
+    public abstract class AudienceNetworkAd
     {
         private readonly string _placementId;
         private bool _isLoaded;
 
-        public Action InterstitialAdDidLoad;
-        public Action<string> InterstitialAdDidFailWithError;
-        public Action InterstitialAdWillLogImpression;
-        public Action InterstitialAdDidClick;
-        public Action InterstitialAdDidClose;
-        public Action interstitialAdActivityDestroyed;
-
-        public InterstitialAd(string placementId)
+        protected AudienceNetworkAd(string placementId)
         {
             _placementId = placementId;
         }
@@ -27,21 +23,22 @@ namespace AudienceNetwork
         {
         }
 
-        public void LoadAd()
+        protected void Load(Action didLoad, Action<string> didFail)
         {
             var error = AdServer.Load(_placementId, null);
             _isLoaded = error == null;
-            if (_isLoaded) InterstitialAdDidLoad?.Invoke();
-            else InterstitialAdDidFailWithError?.Invoke(error);
+            if (_isLoaded) didLoad?.Invoke();
+            else didFail?.Invoke(error);
         }
 
-        public bool Show()
+        /// <summary>
+        /// Whether a loaded ad is there to show; a show uses it up.
+        /// </summary>
+        protected bool TakeLoaded()
         {
-            if (!_isLoaded) return false;
+            var loaded = _isLoaded;
             _isLoaded = false;
-            InterstitialAdWillLogImpression?.Invoke();
-            InterstitialAdDidClose?.Invoke();
-            return true;
+            return loaded;
         }
 
         public void Dispose()
@@ -50,11 +47,35 @@ namespace AudienceNetwork
         }
     }
 
-    public class RewardedVideoAd
+    public class InterstitialAd : AudienceNetworkAd
     {
-        private readonly string _placementId;
-        private bool _isLoaded;
+        public Action InterstitialAdDidLoad;
+        public Action<string> InterstitialAdDidFailWithError;
+        public Action InterstitialAdWillLogImpression;
+        public Action InterstitialAdDidClick;
+        public Action InterstitialAdDidClose;
+        public Action interstitialAdActivityDestroyed;
 
+        public InterstitialAd(string placementId) : base(placementId)
+        {
+        }
+
+        public void LoadAd()
+        {
+            Load(InterstitialAdDidLoad, InterstitialAdDidFailWithError);
+        }
+
+        public bool Show()
+        {
+            if (!TakeLoaded()) return false;
+            InterstitialAdWillLogImpression?.Invoke();
+            InterstitialAdDidClose?.Invoke();
+            return true;
+        }
+    }
+
+    public class RewardedVideoAd : AudienceNetworkAd
+    {
         public Action RewardedVideoAdDidLoad;
         public Action<string> RewardedVideoAdDidFailWithError;
         public Action RewardedVideoAdWillLogImpression;
@@ -63,36 +84,22 @@ namespace AudienceNetwork
         public Action RewardedVideoAdDidClose;
         public Action rewardedVideoAdActivityDestroyed;
 
-        public RewardedVideoAd(string placementId)
-        {
-            _placementId = placementId;
-        }
-
-        public void Register(GameObject gameObject)
+        public RewardedVideoAd(string placementId) : base(placementId)
         {
         }
 
         public void LoadAd()
         {
-            var error = AdServer.Load(_placementId, null);
-            _isLoaded = error == null;
-            if (_isLoaded) RewardedVideoAdDidLoad?.Invoke();
-            else RewardedVideoAdDidFailWithError?.Invoke(error);
+            Load(RewardedVideoAdDidLoad, RewardedVideoAdDidFailWithError);
         }
 
         public bool Show()
         {
-            if (!_isLoaded) return false;
-            _isLoaded = false;
+            if (!TakeLoaded()) return false;
             RewardedVideoAdWillLogImpression?.Invoke();
             RewardedVideoAdComplete?.Invoke();
             RewardedVideoAdDidClose?.Invoke();
             return true;
-        }
-
-        public void Dispose()
-        {
-            _isLoaded = false;
         }
     }
 }
