@@ -28,32 +28,43 @@ public class AdGameObject : MonoBehaviour
     public void AddAction(Action action)
     {
         if (action == null) return;
-        AddActions.Add(action);
+        lock (AddActions)
+        {
+            AddActions.Add(action);
+        }
     }
 
     public void RemoveAction(Action action)
     {
         if (action == null) return;
-        RemoveActions.Add(action);
+        // Both lists are locked, since the network's threads add and remove too.
+        lock (AddActions)
+        {
+            AddActions.Remove(action);
+            RemoveActions.Add(action);
+        }
     }
 
     /// <summary>
     /// Removals are applied before additions, so an action removed and re-added in the same
-    /// interval stays registered.
+    /// interval stays registered; one added and then removed is dropped from the additions.
     /// </summary>
     void InvokeRepeatingF()
     {
-        RemoveActions.ForEach(action =>
+        lock (AddActions)
         {
-            Actions.Remove(action);
-        });
-        RemoveActions.Clear();
+            RemoveActions.ForEach(action =>
+            {
+                Actions.Remove(action);
+            });
+            RemoveActions.Clear();
 
-        AddActions.ForEach(action =>
-        {
-            Actions.Add(action);
-        });
-        AddActions.Clear();
+            AddActions.ForEach(action =>
+            {
+                Actions.Add(action);
+            });
+            AddActions.Clear();
+        }
 
         Actions.ForEach(action =>
         {

@@ -33,17 +33,20 @@ public class HttpTool
     public void Post(string url, string postName, string param, Action<string> errorAction = null, Action<string> successAction = null)
     {
         HttpWebRequest _webRequest = (HttpWebRequest)WebRequest.Create(new Uri(url + @"/" + postName + ".json"));
-        // Only one body and one timeout action are held; a second Post before completion replaces
-        // them.
+        // Each request carries its own body and timeout action to its callbacks; these fields
+        // hold the latest post's. A second Post with the same postName replaces its callbacks.
         _param = param;
         _postName = postName;
-        if (errorAction != null)
+        lock (_errorDictionary)
         {
-            _errorDictionary.Add(postName, errorAction);
-        }
-        if (successAction != null)
-        {
-            _successDictionary.Add(postName, successAction);
+            if (errorAction != null)
+            {
+                _errorDictionary[postName] = errorAction;
+            }
+            if (successAction != null)
+            {
+                _successDictionary[postName] = successAction;
+            }
         }
         _webRequest.ProtocolVersion = HttpVersion.Version11;
         _webRequest.AutomaticDecompression = DecompressionMethods.None;
@@ -54,63 +57,67 @@ public class HttpTool
         var timeOut = 0;
         // Each half-second tick increments the counter, so the request is aborted after 30 ticks,
         // about 15 seconds.
-        _outTimeAct = delegate
+        Action outTimeAct = null;
+        outTimeAct = delegate
         {
             timeOut++;
             if (timeOut >= 30)
             {
-                OnTimeOut(_webRequest);
+                OnTimeOut(_webRequest, outTimeAct);
             }
         };
-        _webRequest.BeginGetRequestStream(GetRequestStreamCallback, _webRequest);
+        _outTimeAct = outTimeAct;
+        _webRequest.BeginGetRequestStream(ar => GetRequestStreamCallback(ar, param, outTimeAct), _webRequest);
         // The timeout is registered after the request starts, and is applied on the next tick;
         // AdGameObject.Instance must already exist.
-        AdGameObject.Instance.AddAction(_outTimeAct);
+        AdGameObject.Instance.AddAction(outTimeAct);
     }
 
-    void GetRequestStreamCallback(IAsyncResult ar)
+    void GetRequestStreamCallback(IAsyncResult ar, string param, Action outTimeAct)
     {
         HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
         try
         {
             Stream postStream = request.EndGetRequestStream(ar);
             // The body is sent as UTF-8 bytes of the given form string.
-            byte[] bytes = System.Text.UTF8Encoding.UTF8.GetBytes(_param);
+            byte[] bytes = System.Text.UTF8Encoding.UTF8.GetBytes(param);
             postStream.Write(bytes, 0, bytes.Length);
             postStream.Close();
-            request.BeginGetResponse(OnRequestServerResponse, request);
+            request.BeginGetResponse(result => OnRequestServerResponse(result, outTimeAct), request);
         }
         catch (Exception m)
         {
-            OnHttpError(request);
-            // The error callbacks run before the exception is rethrown on the callback thread.
-            throw m;
+            OnHttpError(request, outTimeAct);
+            // The error callbacks have run; the exception is logged, not thrown on the callback
+            // thread.
+            LogTool.Log(m.Message);
         }
     }
 
-    void OnRequestServerResponse(IAsyncResult ar)
+    void OnRequestServerResponse(IAsyncResult ar, Action outTimeAct)
     {
         HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
         try
         {
             HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(ar);
-            OnResponseReceived(response, request);
+            OnResponseReceived(response, request, outTimeAct);
         }
         catch (Exception m)
         {
-            OnHttpError(request);
-            throw m;
+            OnHttpError(request, outTimeAct);
+            LogTool.Log(m.Message);
         }
     }
-    void OnResponseReceived(HttpWebResponse response, HttpWebRequest request)
+    void OnResponseReceived(HttpWebResponse response, HttpWebRequest request, Action outTimeAct)
     {
         // Stops the timeout before reading the response so it cannot abort a finished request.
-        AdGameObject.Instance.RemoveAction(_outTimeAct);
+        AdGameObject.Instance.RemoveAction(outTimeAct);
         if (response.StatusCode == HttpStatusCode.OK)
         {
             var stream = response.GetResponseStream();
             StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
             string content = sr.ReadToEnd();
+            response.Close();
             var df = JSON.Parse(content);
             var data = df["data"];
             Debug.Log(content);
@@ -119,7 +126,10 @@ public class HttpTool
             // runs.
             if ((int)df["resultCode"] == 1)
             {
-                foreach (var item in _successDictionary)
+                // All pending callbacks are dropped after one response, including those for other
+                // posts; they are taken before any runs, so a callback that posts again keeps its
+                // own.
+                foreach (var item in TakeCallbacks(_successDictionary))
                 {
                     // Callbacks match when the request URI contains the key, so a short key can
                     // also match a longer postName.
@@ -131,31 +141,24 @@ public class HttpTool
                         }
                     }
                 }
-                // All pending callbacks are dropped after one response, including those for other
-                // posts.
-                _errorDictionary.Clear();
-                _successDictionary.Clear();
             }
             else
             {
-                OnHttpError(request);
+                OnHttpError(request, outTimeAct);
             }
         }
         else
         {
-            OnHttpError(request);
+            OnHttpError(request, outTimeAct);
         }
     }
-    void OnHttpError(HttpWebRequest request)
+    void OnHttpError(HttpWebRequest request, Action outTimeAct)
     {
-        AdGameObject.Instance.RemoveAction(_outTimeAct);
+        AdGameObject.Instance.RemoveAction(outTimeAct);
         LogTool.Log("HttpError " + request.RequestUri.ToString());
         // The callbacks are taken and both dictionaries cleared before any of them runs, so an
         // error callback that posts again registers its own callbacks anew.
-        var errorCallbacks = new List<KeyValuePair<string, Action<string>>>(_errorDictionary);
-        _errorDictionary.Clear();
-        _successDictionary.Clear();
-        foreach (var item in errorCallbacks)
+        foreach (var item in TakeCallbacks(_errorDictionary))
         {
             if (request.RequestUri.ToString().Contains(item.Key))
             {
@@ -179,7 +182,7 @@ public class HttpTool
 
         AdGameObject.Instance.RemoveAction(_outTimeAct);
 
-        foreach (var item in _errorDictionary)
+        foreach (var item in TakeCallbacks(_errorDictionary))
         {
             if (interfaceName.Contains(item.Key))
             {
@@ -189,16 +192,28 @@ public class HttpTool
                 }
             }
         }
-        _errorDictionary.Clear();
-        _successDictionary.Clear();
+    }
+    /// <summary>
+    /// Takes the callbacks of one dictionary and clears both, under one lock, since posts and
+    /// responses come on different threads.
+    /// </summary>
+    List<KeyValuePair<string, Action<string>>> TakeCallbacks(Dictionary<string, Action<string>> callbacks)
+    {
+        lock (_errorDictionary)
+        {
+            var taken = new List<KeyValuePair<string, Action<string>>>(callbacks);
+            _errorDictionary.Clear();
+            _successDictionary.Clear();
+            return taken;
+        }
     }
     /// <summary>
     /// Abort makes the pending EndGetResponse throw, which goes through OnHttpError and reports the
     /// error callbacks.
     /// </summary>
-    void OnTimeOut(HttpWebRequest request)
+    void OnTimeOut(HttpWebRequest request, Action outTimeAct)
     {
-        AdGameObject.Instance.RemoveAction(_outTimeAct);
+        AdGameObject.Instance.RemoveAction(outTimeAct);
         LogTool.Log("OnTimeOut " + request.RequestUri.ToString());
         request.Abort();
     }

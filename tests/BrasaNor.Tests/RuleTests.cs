@@ -158,11 +158,14 @@ namespace BrasaNor.Tests
             var queue = ads.GetAdQueue(1);
             queue.IsInPreLoad = true;
             queue.LoadAd(true);
-            Host.Frames(3);
-            Assert.Equal(0, Asked("fb_page_1") + Asked("admob_page_1"));
+            var log = Host.Log(() => Host.Frames(3));
+            Assert.Single(log.Split('\n'), line => line.StartsWith("OnPlacementLoadError fb_page_1"));
+            // The pass goes on to the next unit.
+            Assert.Equal(0, Asked("fb_page_1"));
+            Assert.Equal(1, Asked("admob_page_1"));
 
-            // A scene's own load asks for it.
-            ads.LoadAds("level_end", false);
+            // A scene's own load asks for it, when a high ad is required.
+            ads.LoadAds("level_end", true);
             Host.Frames(1);
             Assert.Equal(1, Asked("fb_page_1"));
         }

@@ -34,6 +34,46 @@ namespace BrasaNor.Tests
         }
 
         [Fact]
+        public void TwoAsksAtOnceGetTheTablesAndEachRequestStopsItsOwnTimeout()
+        {
+            var ads = Host.Start(false);
+            string log;
+            using (Serve(ads, "9,1"))
+            {
+                ads.GetAdDataFromSever();
+                // Asked again before the first answer; once both answers are in, 20 s later no
+                // timeout is left running.
+                log = Host.Log(() =>
+                {
+                    GetTables(ads);
+                    Thread.Sleep(1000);
+                    Host.Frames(40);
+                });
+            }
+            Assert.NotNull(ads.GetScene("srv_level_end"));
+            Assert.DoesNotContain("OnTimeOut", log);
+        }
+
+        [Fact]
+        public void ASuccessCallbackThatPostsAgainGetsItsOwnAnswer()
+        {
+            var ads = Host.Start(false);
+            var answers = 0;
+            using (Serve(ads, "9,1"))
+            {
+                var server = Setting(ads).mainServer;
+                HttpTool.Instance.Post(server, "advertisA", "gameId=2001&table=5", null,
+                    data => HttpTool.Instance.Post(server, "advertisA", "gameId=2001&table=5", null, more => answers++));
+                for (var i = 0; i < 50 && answers == 0; i++)
+                {
+                    Thread.Sleep(100);
+                    PlayerLoop.Step(0.5f);
+                }
+            }
+            Assert.Equal(1, answers);
+        }
+
+        [Fact]
         public void AVersionOutsideTheGateGivesTheBundledTables()
         {
             // The bundled version is 3: "a,b" passes for a > 3 >= b.
@@ -63,9 +103,15 @@ namespace BrasaNor.Tests
             // No server at all.
             ads = Host.Start(false);
             Setting(ads).mainServer = "http://127.0.0.1:" + FreePort();
-            log = Host.Log(() => GetTables(ads));
+            log = Host.Log(() =>
+            {
+                GetTables(ads);
+                Host.Frames(40);
+            });
             Assert.Equal(2, Regex.Matches(log, "HttpError").Count);
             Assert.NotNull(ads.GetScene("level_end"));
+            // Both failed requests have stopped their timeouts.
+            Assert.DoesNotContain("OnTimeOut", log);
         }
 
         private static AdsSettingData Setting(AdsGroupController ads)

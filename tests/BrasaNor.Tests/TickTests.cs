@@ -25,6 +25,11 @@ namespace BrasaNor.Tests
             ticker.RemoveAction(count);
             PlayerLoop.Step(1.0f);
             Assert.Equal(3, ticks);
+            // Added and removed again within one interval: it never runs.
+            ticker.AddAction(count);
+            ticker.RemoveAction(count);
+            PlayerLoop.Step(1.0f);
+            Assert.Equal(3, ticks);
 
             var start = Time.time;
             var ranAt = new List<float>();

@@ -186,8 +186,8 @@ namespace BrasaNor
                 if (adUnit.AdsUnitsData.price == 5 && adUnit.AdsUnitsData.platform == 2 && IsInPreLoad)
                 {
                     AdsGroupController.Instance.OnPlacementLoadError(adUnit.AdsUnitsData.placementID,false);
-                    // The index is not advanced here, so this check repeats on the next tick for
-                    // the same unit.
+                    // The unit is passed over; the next tick moves on to the one after it.
+                    _curLoadIndex++;
                     return true;
                 }
 
@@ -215,7 +215,7 @@ namespace BrasaNor
                 return;
             }
 
-            bool canLoadSub = !_adList[_lastLoadIndex].IsInLoad;
+            bool canLoadSub = _adList.Count == 0 || !_adList[_lastLoadIndex].IsInLoad;
             if (_isInTurnLoading)
             {
                 if (canLoadSub)

@@ -474,8 +474,8 @@ public class AdsGroupController
                      {
                          if (adQueue.IsReady(isMustHighAd))
                          {
-                             readyAct();
                              CancelWaitAds();
+                             readyAct();
                              adQueue.CancelLoad();
                          }
                          else

@@ -58,6 +58,7 @@ public class FaceBookPageUnit : AdBase
             {
                 LogTool.Log(GetLogTag() + "Interstitial activity destroyed without being closed first.");
                 LogTool.Log("Game should resume.");
+                AdClosed(true);
             }
         };
     }

@@ -63,6 +63,7 @@ public class FaceBookVideoUnit : AdBase
             if (!_didClose) {
                 LogTool.Log("Rewarded video activity destroyed without being closed first.");
                 LogTool.Log("Game should resume. User should not get a reward.");
+                AdClosed(false);
             }
         };    
     }
