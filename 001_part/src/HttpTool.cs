@@ -12,7 +12,6 @@ using BrasaNor;
 /// </summary>
 public class HttpTool
 {
-    private string _param;
     private string _postName;
     private Action _outTimeAct;
     private static HttpTool _instance;
@@ -33,9 +32,8 @@ public class HttpTool
     public void Post(string url, string postName, string param, Action<string> errorAction = null, Action<string> successAction = null)
     {
         HttpWebRequest _webRequest = (HttpWebRequest)WebRequest.Create(new Uri(url + @"/" + postName + ".json"));
-        // Each request carries its own body and timeout action to its callbacks; these fields
-        // hold the latest post's. A second Post with the same postName replaces its callbacks.
-        _param = param;
+        // Each request carries its own body and timeout action to its callbacks. A second Post
+        // with the same postName replaces its callbacks.
         _postName = postName;
         lock (_errorDictionary)
         {

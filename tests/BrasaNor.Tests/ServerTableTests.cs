@@ -64,11 +64,7 @@ namespace BrasaNor.Tests
                 var server = Setting(ads).mainServer;
                 HttpTool.Instance.Post(server, "advertisA", "gameId=2001&table=5", null,
                     data => HttpTool.Instance.Post(server, "advertisA", "gameId=2001&table=5", null, more => answers++));
-                for (var i = 0; i < 50 && answers == 0; i++)
-                {
-                    Thread.Sleep(100);
-                    PlayerLoop.Step(0.5f);
-                }
+                StepUntil(() => answers > 0);
             }
             Assert.Equal(1, answers);
         }
@@ -144,17 +140,25 @@ namespace BrasaNor.Tests
         }
 
         /// <summary>
-        /// Asks for the tables and steps frames until they are built; the answers come on the
-        /// network's threads.
+        /// Steps frames, up to 10 s of real time, until done; the answers come on the network's
+        /// threads.
         /// </summary>
-        private static void GetTables(AdsGroupController ads)
+        private static void StepUntil(Func<bool> done)
         {
-            ads.GetAdDataFromSever();
-            for (var i = 0; i < 100 && !ads.IsInitComplete(); i++)
+            for (var i = 0; i < 100 && !done(); i++)
             {
                 Thread.Sleep(100);
                 PlayerLoop.Step(0.5f);
             }
+        }
+
+        /// <summary>
+        /// Asks for the tables and steps frames until they are built.
+        /// </summary>
+        private static void GetTables(AdsGroupController ads)
+        {
+            ads.GetAdDataFromSever();
+            StepUntil(ads.IsInitComplete);
             Assert.True(ads.IsInitComplete());
             // The tables are built just after IsInitComplete turns true.
             Thread.Sleep(100);
