@@ -16,7 +16,7 @@ namespace BrasaNor
 
         private Dictionary<string, AdMobPageUnit> _adMobPageUnits = new Dictionary<string, AdMobPageUnit>();
 
-        private Dictionary<string, AdMobVideoUnit> _adMobVedioUnits = new Dictionary<string, AdMobVideoUnit>();
+        private Dictionary<string, AdMobVideoUnit> _adMobVideoUnits = new Dictionary<string, AdMobVideoUnit>();
 
         public static AdMobAdController Instance
         {
@@ -42,17 +42,17 @@ namespace BrasaNor
                 return;
             switch (adsType)
             {
-                case AdsType.PAGE:
+                case AdsType.Page:
                     AdMobPageUnit pageUnit;
                     _adMobPageUnits.TryGetValue(placementId, out pageUnit);
                     if (pageUnit != null)
                         pageUnit.StartShow(unitId);
                     break;
-                case AdsType.VIDEO:
-                    AdMobVideoUnit vedioUnit;
-                    _adMobVedioUnits.TryGetValue(placementId, out vedioUnit);
-                    if (vedioUnit != null)
-                        vedioUnit.StartShow(unitId);
+                case AdsType.Video:
+                    AdMobVideoUnit videoUnit;
+                    _adMobVideoUnits.TryGetValue(placementId, out videoUnit);
+                    if (videoUnit != null)
+                        videoUnit.StartShow(unitId);
                     break;
             }
         }
@@ -68,17 +68,17 @@ namespace BrasaNor
             IsHaveUnit(adsType, placementId);
             switch (adsType)
             {
-                case AdsType.PAGE:
+                case AdsType.Page:
                     AdMobPageUnit pageUnit;
                     _adMobPageUnits.TryGetValue(placementId, out pageUnit);
                     // IsHaveUnit above guarantees an entry exists, so the lookup cannot return
                     // null here.
                     pageUnit.StartLoad();
                     break;
-                case AdsType.VIDEO:
-                    AdMobVideoUnit vedioUnit;
-                    _adMobVedioUnits.TryGetValue(placementId, out vedioUnit);
-                    vedioUnit.StartLoad();
+                case AdsType.Video:
+                    AdMobVideoUnit videoUnit;
+                    _adMobVideoUnits.TryGetValue(placementId, out videoUnit);
+                    videoUnit.StartLoad();
                     break;
             }
         }
@@ -93,7 +93,7 @@ namespace BrasaNor
                 
                 // Only interstitials are destroyed; the video wrapper wraps a shared SDK instance
                 // and is kept.
-                case AdsType.PAGE:
+                case AdsType.Page:
                     AdMobPageUnit pageUnit;
                     _adMobPageUnits.TryGetValue(placementId, out pageUnit);
                     if (pageUnit != null)
@@ -116,7 +116,7 @@ namespace BrasaNor
             switch (adsType)
             {
             
-                case AdsType.PAGE:
+                case AdsType.Page:
                     if (!_adMobPageUnits.ContainsKey(placementId))
                     {
                         AdMobPageUnit unit = new AdMobPageUnit(placementId);
@@ -124,11 +124,11 @@ namespace BrasaNor
                     }
 
                     break;
-                case AdsType.VIDEO:
-                    if (!_adMobVedioUnits.ContainsKey(placementId))
+                case AdsType.Video:
+                    if (!_adMobVideoUnits.ContainsKey(placementId))
                     {
                         AdMobVideoUnit unit = new AdMobVideoUnit(placementId);
-                        _adMobVedioUnits.Add(placementId, unit);
+                        _adMobVideoUnits.Add(placementId, unit);
                     }
 
                     break;
@@ -143,14 +143,14 @@ namespace BrasaNor
             switch (adsType)
             {
              
-                case AdsType.PAGE:
+                case AdsType.Page:
                     AdMobPageUnit pageUnit;
                     _adMobPageUnits.TryGetValue(placementId, out pageUnit);
                     return pageUnit != null && pageUnit.IsAdReady();
-                case AdsType.VIDEO:
-                    AdMobVideoUnit vedioUnit;
-                    _adMobVedioUnits.TryGetValue(placementId, out vedioUnit);
-                    return vedioUnit != null && vedioUnit.IsAdReady();
+                case AdsType.Video:
+                    AdMobVideoUnit videoUnit;
+                    _adMobVideoUnits.TryGetValue(placementId, out videoUnit);
+                    return videoUnit != null && videoUnit.IsAdReady();
             }
 
             return false;

@@ -78,7 +78,7 @@ namespace BrasaNor
         {
             base.AdClosed(isShowSuccess);
             // The interstitial is discarded after every close; the next LoadAds builds a new one.
-            AdMobAdController.Instance.DestroyAd(AdsType.PAGE,PlacementId);
+            AdMobAdController.Instance.DestroyAd(AdsType.Page,PlacementId);
             AdMobAdController.Instance.OnAdClosed(UnitId,isShowSuccess);
         }
 
@@ -108,7 +108,7 @@ namespace BrasaNor
 
         private void HandleOnAdLeavingApplication(object sender, EventArgs args)
         {
-            AdsGroupController.Instance.OnAdClick(AdsType.PAGE);
+            AdsGroupController.Instance.OnAdClick(AdsType.Page);
             LogTool.Log(GetLogTag() + " LeavingApplication ");
         }
     }

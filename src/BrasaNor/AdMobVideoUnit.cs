@@ -166,7 +166,7 @@ namespace BrasaNor
 
         private void HandleRewardBasedVideoLeftApplication(object sender, EventArgs args)
         {
-            AdsGroupController.Instance.OnAdClick(AdsType.VIDEO);
+            AdsGroupController.Instance.OnAdClick(AdsType.Video);
         }
 
         protected string GetLogTag()

@@ -39,7 +39,7 @@ namespace BrasaNor
         public void StartLoad()
         {
             // When NoPage is set interstitial units never load, show or count as ready.
-            if (AdsUnitsData.type == (int) AdsType.PAGE && AdsGroupController.Instance.NoPage) return;
+            if (AdsUnitsData.type == (int) AdsType.Page && AdsGroupController.Instance.NoPage) return;
 
             // Units still inside their no-fill wait are skipped so a placement without fill is not
             // requested again right away; a destroyed unit is not loaded again.
@@ -58,7 +58,7 @@ namespace BrasaNor
 
         public bool StartShow()
         {
-            if (AdsUnitsData.type == (int) AdsType.PAGE && AdsGroupController.Instance.NoPage) return false;
+            if (AdsUnitsData.type == (int) AdsType.Page && AdsGroupController.Instance.NoPage) return false;
 
             if (IsDestroy)
                 return false;
@@ -108,7 +108,7 @@ namespace BrasaNor
 
         protected bool IsAdReady()
         {
-            if (AdsUnitsData.type == (int) AdsType.PAGE && AdsGroupController.Instance.NoPage) return false;
+            if (AdsUnitsData.type == (int) AdsType.Page && AdsGroupController.Instance.NoPage) return false;
             if (IsDestroy)
                 return false;
             // An ad on screen or past its age limit is not ready, even though IsReady is still

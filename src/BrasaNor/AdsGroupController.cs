@@ -659,7 +659,7 @@ public class AdsGroupController
                 }
                 if (showSuccess == true)
                 {
-                    if (go.AdsUnitsData.type == (int)AdsType.Vedio)
+                    if (go.AdsUnitsData.type == (int)AdsType.Video)
                     {
                         AddVideoTimes(1);
                         GalmeZaAnalysis.AddVideoWatchTime();
@@ -710,7 +710,7 @@ public class AdsGroupController
     /// <param name="adsType"></param>
     public void OnAdClick(AdsType adsType)
     {
-        if(adsType == AdsType.Vedio)
+        if(adsType == AdsType.Video)
         {
             TrackEvent.Event("Video_Click");
         }

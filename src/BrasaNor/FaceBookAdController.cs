@@ -21,8 +21,8 @@ public class FaceBookAdController
         }
     }
 
-    private readonly Dictionary<string, FaceBookPageUnit> _pageUnitses = new Dictionary<string, FaceBookPageUnit>();
-    private readonly Dictionary<string, FaceBookVideoUnit> _vedioUnitses = new Dictionary<string, FaceBookVideoUnit>();
+    private readonly Dictionary<string, FaceBookPageUnit> _pageUnits = new Dictionary<string, FaceBookPageUnit>();
+    private readonly Dictionary<string, FaceBookVideoUnit> _videoUnits = new Dictionary<string, FaceBookVideoUnit>();
 
     public FaceBookAdController()
     {
@@ -35,15 +35,15 @@ public class FaceBookAdController
         {
             case AdsType.Page:
                 FaceBookPageUnit pageUnit;
-                _pageUnitses.TryGetValue(placementID, out pageUnit);
+                _pageUnits.TryGetValue(placementID, out pageUnit);
                 if (pageUnit != null)
                 {
                     pageUnit.StartShow(unitId);
                 }
                 break;
-            case AdsType.Vedio:
+            case AdsType.Video:
                 FaceBookVideoUnit unit;
-                _vedioUnitses.TryGetValue(placementID, out unit);
+                _videoUnits.TryGetValue(placementID, out unit);
                 if (unit != null)
                 {
                     unit.StartShow(unitId);
@@ -56,7 +56,7 @@ public class FaceBookAdController
 
     /// <summary>
     /// IsHaveUnit guarantees the dictionary entry exists, so the lookups below never come back null
-    /// for Page or Vedio.
+    /// for Page or Video.
     /// </summary>
     public void LoadAds(AdsType adsType, string placementId)
     {
@@ -65,12 +65,12 @@ public class FaceBookAdController
         {
             case AdsType.Page:
                 FaceBookPageUnit pageUnit;
-                _pageUnitses.TryGetValue(placementId, out pageUnit);
+                _pageUnits.TryGetValue(placementId, out pageUnit);
                 pageUnit.StartLoad();
                 break;
-            case AdsType.Vedio:
+            case AdsType.Video:
                 FaceBookVideoUnit unit;
-                _vedioUnitses.TryGetValue(placementId, out unit);
+                _videoUnits.TryGetValue(placementId, out unit);
                 unit.StartLoad();
                 break;
             default:
@@ -83,17 +83,17 @@ public class FaceBookAdController
         switch (adsType)
         {
             case AdsType.Page:
-                if (!_pageUnitses.ContainsKey(placementId))
+                if (!_pageUnits.ContainsKey(placementId))
                 {
                     var pageUnit = new FaceBookPageUnit(placementId);
-                    _pageUnitses.Add(placementId, pageUnit);
+                    _pageUnits.Add(placementId, pageUnit);
                 }
                 break;
-            case AdsType.Vedio:
-                if (!_vedioUnitses.ContainsKey(placementId))
+            case AdsType.Video:
+                if (!_videoUnits.ContainsKey(placementId))
                 {
                     var unit = new FaceBookVideoUnit(placementId);
-                    _vedioUnitses.Add(placementId, unit);
+                    _videoUnits.Add(placementId, unit);
                 }
                 break;
             default:
@@ -107,11 +107,11 @@ public class FaceBookAdController
         {
             case AdsType.Page:
                 FaceBookPageUnit pageUnit;
-                _pageUnitses.TryGetValue(placementId, out pageUnit);
+                _pageUnits.TryGetValue(placementId, out pageUnit);
                 return pageUnit != null && pageUnit.IsAdReady();
-            case AdsType.Vedio:
+            case AdsType.Video:
                 FaceBookVideoUnit unit;
-                _vedioUnitses.TryGetValue(placementId, out unit);
+                _videoUnits.TryGetValue(placementId, out unit);
                 return unit != null && unit.IsAdReady();
         }
         return false;
@@ -127,20 +127,20 @@ public class FaceBookAdController
         {
             case AdsType.Page:
                 FaceBookPageUnit pageUnit;
-                _pageUnitses.TryGetValue(placementId, out pageUnit);
+                _pageUnits.TryGetValue(placementId, out pageUnit);
                 if (pageUnit != null)
                 {
                     pageUnit.DestroyAd();
-                    _pageUnitses.Remove(placementId);
+                    _pageUnits.Remove(placementId);
                 }
                 break;
-            case AdsType.Vedio:
+            case AdsType.Video:
                 FaceBookVideoUnit unit;
-                _vedioUnitses.TryGetValue(placementId, out unit);
+                _videoUnits.TryGetValue(placementId, out unit);
                 if (unit != null)
                 {
                     unit.DestroyAd();
-                    _vedioUnitses.Remove(placementId);
+                    _videoUnits.Remove(placementId);
                 }
                 break;
             default:

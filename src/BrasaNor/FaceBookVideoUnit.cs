@@ -33,7 +33,7 @@ public class FaceBookVideoUnit : AdBase
         // Indicates that the ad was clicked by the user.
         RewardedVideoAd.RewardedVideoAdDidClick = delegate()
         {
-            AdsGroupController.Instance.OnAdClick(AdsType.Vedio);
+            AdsGroupController.Instance.OnAdClick(AdsType.Video);
             LogTool.Log("RewardedVideo ad clicked.");
         };
 
@@ -103,7 +103,7 @@ public class FaceBookVideoUnit : AdBase
     protected override void AdClosed(bool isShowSuccess)
     {
         base.AdClosed(isShowSuccess);
-        FaceBookAdController.Instance.DestroyAd(AdsType.Vedio, PlacementId);
+        FaceBookAdController.Instance.DestroyAd(AdsType.Video, PlacementId);
         FaceBookAdController.Instance.OnAdClosed(UnitId, isShowSuccess);
     }
 }

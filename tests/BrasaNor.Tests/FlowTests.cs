@@ -56,8 +56,8 @@ namespace BrasaNor.Tests
             ads.GetAdUnitById(2).AdsUnitsData.prior = 1;
             ads.LoadAds("level_end", true);
             Assert.Equal(new[] { "admob_page_1" }, Host.Requested());
-            Assert.True(PlatformController.Instance.IsReady(AdsPlatform.AdMob, AdsType.PAGE, "admob_page_1"));
-            Assert.False(PlatformController.Instance.IsReady(AdsPlatform.Vungle, AdsType.PAGE, "fb_page_1"));
+            Assert.True(PlatformController.Instance.IsReady(AdsPlatform.AdMob, AdsType.Page, "admob_page_1"));
+            Assert.False(PlatformController.Instance.IsReady(AdsPlatform.Vungle, AdsType.Page, "fb_page_1"));
 
             Assert.True(ads.IsAdsReady("level_end", false));
             Assert.False(ads.IsAdsReady("level_end", true));

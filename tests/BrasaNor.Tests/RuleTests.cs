@@ -89,8 +89,8 @@ namespace BrasaNor.Tests
             var clicks = GalmeZaAnalysis.VideoClickTimes;
             var log = Host.Log(() =>
             {
-                ads.OnAdClick(AdsType.Vedio);
-                ads.OnAdClick(AdsType.PAGE);
+                ads.OnAdClick(AdsType.Video);
+                ads.OnAdClick(AdsType.Page);
             });
             Assert.Equal(clicks + 2, GalmeZaAnalysis.VideoClickTimes);
             Assert.Single(log.Split('\n'), line => line.Contains("Video_Click"));
