@@ -31,7 +31,7 @@ public class HttpTool
     }
     public void Post(string url, string postName, string param, Action<string> errorAction = null, Action<string> successAction = null)
     {
-        HttpWebRequest _webRequest = (HttpWebRequest)WebRequest.Create(new Uri(url + @"/" + postName + ".json"));
+        HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(new Uri(url + @"/" + postName + ".json"));
         // Each request carries its own body and timeout action to its callbacks. A second Post
         // with the same postName replaces its callbacks.
         _postName = postName;
@@ -46,12 +46,12 @@ public class HttpTool
                 _successDictionary[postName] = successAction;
             }
         }
-        _webRequest.ProtocolVersion = HttpVersion.Version11;
-        _webRequest.AutomaticDecompression = DecompressionMethods.None;
-        _webRequest.Method = "POST";
-        _webRequest.ContentType = "application/x-www-form-urlencoded";
-        _webRequest.KeepAlive = false;
-        _webRequest.Proxy = null;
+        webRequest.ProtocolVersion = HttpVersion.Version11;
+        webRequest.AutomaticDecompression = DecompressionMethods.None;
+        webRequest.Method = "POST";
+        webRequest.ContentType = "application/x-www-form-urlencoded";
+        webRequest.KeepAlive = false;
+        webRequest.Proxy = null;
         var timeOut = 0;
         // Each half-second tick increments the counter, so the request is aborted after 30 ticks,
         // about 15 seconds.
@@ -61,11 +61,11 @@ public class HttpTool
             timeOut++;
             if (timeOut >= 30)
             {
-                OnTimeOut(_webRequest, outTimeAct);
+                OnTimeOut(webRequest, outTimeAct);
             }
         };
         _outTimeAct = outTimeAct;
-        _webRequest.BeginGetRequestStream(ar => GetRequestStreamCallback(ar, param, outTimeAct), _webRequest);
+        webRequest.BeginGetRequestStream(ar => GetRequestStreamCallback(ar, param, outTimeAct), webRequest);
         // The timeout is registered after the request starts, and is applied on the next tick;
         // AdGameObject.Instance must already exist.
         AdGameObject.Instance.AddAction(outTimeAct);
@@ -116,13 +116,13 @@ public class HttpTool
             StreamReader sr = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
             string content = sr.ReadToEnd();
             response.Close();
-            var df = JSON.Parse(content);
-            var data = df["data"];
+            var json = JSON.Parse(content);
+            var data = json["data"];
             Debug.Log(content);
 
             // Success needs both HTTP 200 and resultCode 1 in the JSON; otherwise the error path
             // runs.
-            if ((int)df["resultCode"] == 1)
+            if ((int)json["resultCode"] == 1)
             {
                 // All pending callbacks are dropped after one response, including those for other
                 // posts; they are taken before any runs, so a callback that posts again keeps its

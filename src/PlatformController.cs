@@ -89,34 +89,35 @@ public class PlatformController
     }
 
     /// <summary>
-    /// Simulates a load result by price tier. Random.Range(0, 101) yields 0 to 100, so ri = 15
-    /// gives a 15/101 chance of success, and prices outside 1 to 5 keep ri = 100 (about 99%).
+    /// Simulates a load result by price tier. Random.Range(0, 101) yields 0 to 100, so
+    /// readyChance = 15 gives a 15/101 chance of success, and prices outside 1 to 5 keep
+    /// readyChance = 100 (about 99%).
     /// </summary>
-    private void TestReady(int unityId)
+    private void TestReady(int unitId)
     {
-        var unit = BrasaNor.AdsGroupController.Instance.GetAdUnitById(unityId);
-        var ri = 100;
+        var unit = BrasaNor.AdsGroupController.Instance.GetAdUnitById(unitId);
+        var readyChance = 100;
         if (unit.AdsUnitsData.price == 1)
         {
-            ri = 15;
+            readyChance = 15;
         }
         else if (unit.AdsUnitsData.price == 2)
         {
-            ri = 30;
+            readyChance = 30;
         }
         else if (unit.AdsUnitsData.price == 3)
         {
-            ri = 30;
+            readyChance = 30;
         }
         else if (unit.AdsUnitsData.price == 4)
         {
-            ri = 30;
+            readyChance = 30;
         }
         else if (unit.AdsUnitsData.price == 5)
         {
-            ri = 98;
+            readyChance = 98;
         }
-        if (UnityEngine.Random.Range(0, 101) < ri)
+        if (UnityEngine.Random.Range(0, 101) < readyChance)
         {
             BrasaNor.AdsGroupController.Instance.OnPlacementReady(unit.AdsUnitsData.placementID);
         }

@@ -65,14 +65,14 @@ namespace BrasaNor
             // Any interstitial for this placement is destroyed and rebuilt before loading, so each
             // load uses a new object; video wrappers are reused.
             DestroyAd(adsType, placementId);
-            IsHaveUnit(adsType, placementId);
+            CreateUnitIfMissing(adsType, placementId);
             switch (adsType)
             {
                 case AdsType.Page:
                     AdMobPageUnit pageUnit;
                     _adMobPageUnits.TryGetValue(placementId, out pageUnit);
-                    // IsHaveUnit above guarantees an entry exists, so the lookup cannot return
-                    // null here.
+                    // CreateUnitIfMissing above guarantees an entry exists, so the lookup cannot
+                    // return null here.
                     pageUnit.StartLoad();
                     break;
                 case AdsType.Video:
@@ -111,7 +111,7 @@ namespace BrasaNor
         /// <summary>
         /// Creates the wrapper for a placement if missing; existing ones are left as they are.
         /// </summary>
-        private void IsHaveUnit(AdsType adsType, string placementId)
+        private void CreateUnitIfMissing(AdsType adsType, string placementId)
         {
             switch (adsType)
             {

@@ -249,14 +249,14 @@ public class AdsGroupController
             return;
         }
         _isInit = true;
-        InitAdsUnity();
+        InitAdsUnits();
         InitAdsScene();
         InitAdQueue();
         CheckForInitLoad();
     }
 
     private readonly Dictionary<int, AdUnit> _unitsDictionary = new Dictionary<int, AdUnit>();
-    private void InitAdsUnity()
+    private void InitAdsUnits()
     {
         var table = _isFromSever ? _adsUnitsInfoSever : _adsUnitsInfo;
         table.Data.ForEach(delegate(AdsUnitsData value)
@@ -629,10 +629,10 @@ public class AdsGroupController
     /// <param name="showSuccess"></param>
     public void OnUnitClosed(int unitId, bool showSuccess)
     {
-        var go = GetAdUnitById(unitId);
-        if (go != null)
+        var closedUnit = GetAdUnitById(unitId);
+        if (closedUnit != null)
         {
-            var list = GetAdListByPlacementId(go.AdsUnitsData.placementID);
+            var list = GetAdListByPlacementId(closedUnit.AdsUnitsData.placementID);
             // Closing one unit resets every unit that shares its placement, since the underlying
             // network object is shared.
             list.ForEach(delegate(AdUnit unit)
@@ -647,25 +647,25 @@ public class AdsGroupController
                         unit.Destroy();
                     }
                 });
-            var queue = GetAdQueue(go.QueueID);
+            var queue = GetAdQueue(closedUnit.QueueID);
             if (queue != null)
             {
                 if (queue.ShowCompleteAct != null)
                 {
                     // The completion callback is one-shot; it is cleared so that a later close
                     // does not fire it again.
-                    queue.ShowCompleteAct(showSuccess, go);
+                    queue.ShowCompleteAct(showSuccess, closedUnit);
                     queue.ShowCompleteAct = null;
                 }
                 if (showSuccess == true)
                 {
-                    if (go.AdsUnitsData.type == (int)AdsType.Video)
+                    if (closedUnit.AdsUnitsData.type == (int)AdsType.Video)
                     {
                         AddVideoTimes(1);
                         GalmeZaAnalysis.AddVideoWatchTime();
                     }
-                    TrackEvent.AdShowTrack((AdsType)go.AdsUnitsData.type, go.AdsUnitsData.id);
-                    TrackEvent.Event("AdsShowSuccessCountPlatform", GetAdPlatformString((AdsPlatform)go.AdsUnitsData.platform));
+                    TrackEvent.AdShowTrack((AdsType)closedUnit.AdsUnitsData.type, closedUnit.AdsUnitsData.id);
+                    TrackEvent.Event("AdsShowSuccessCountPlatform", GetAdPlatformString((AdsPlatform)closedUnit.AdsUnitsData.platform));
                 }
                 // With closeLoad set to 1, the queue preloads a high ad right after each close.
                 if (queue.AdsQueueData.closeLoad == 1)

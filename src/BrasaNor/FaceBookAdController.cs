@@ -55,12 +55,12 @@ public class FaceBookAdController
     }
 
     /// <summary>
-    /// IsHaveUnit guarantees the dictionary entry exists, so the lookups below never come back null
-    /// for Page or Video.
+    /// CreateUnitIfMissing guarantees the dictionary entry exists, so the lookups below never come
+    /// back null for Page or Video.
     /// </summary>
     public void LoadAds(AdsType adsType, string placementId)
     {
-        IsHaveUnit(adsType, placementId);
+        CreateUnitIfMissing(adsType, placementId);
         switch (adsType)
         {
             case AdsType.Page:
@@ -78,7 +78,7 @@ public class FaceBookAdController
         }
     }
 
-    private void IsHaveUnit(AdsType adsType, string placementId)
+    private void CreateUnitIfMissing(AdsType adsType, string placementId)
     {
         switch (adsType)
         {
