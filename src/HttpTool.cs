@@ -78,7 +78,7 @@ public class HttpTool
         {
             Stream postStream = request.EndGetRequestStream(ar);
             // The body is sent as UTF-8 bytes of the given form string.
-            byte[] bytes = System.Text.UTF8Encoding.UTF8.GetBytes(param);
+            byte[] bytes = Encoding.UTF8.GetBytes(param);
             postStream.Write(bytes, 0, bytes.Length);
             postStream.Close();
             request.BeginGetResponse(result => OnRequestServerResponse(result, outTimeAct), request);

@@ -181,9 +181,9 @@ namespace BrasaNor
                 }
 
                 AdUnit adUnit = _adList[_curLoadIndex + 1];
-                // During preload, units with price 5 on platform 2 are reported as a load error
-                // instead of being requested.
-                if (adUnit.AdsUnitsData.price == 5 && adUnit.AdsUnitsData.platform == 2 && IsInPreLoad)
+                // During preload, AdMob units with price 5 are reported as a load error instead of
+                // being requested.
+                if (adUnit.AdsUnitsData.price == 5 && adUnit.AdsUnitsData.platform == (int)AdsPlatform.AdMob && IsInPreLoad)
                 {
                     AdsGroupController.Instance.OnPlacementLoadError(adUnit.AdsUnitsData.placementID,false);
                     // The unit is passed over; the next tick moves on to the one after it.

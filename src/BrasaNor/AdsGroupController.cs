@@ -657,7 +657,7 @@ public class AdsGroupController
                     queue.ShowCompleteAct(showSuccess, closedUnit);
                     queue.ShowCompleteAct = null;
                 }
-                if (showSuccess == true)
+                if (showSuccess)
                 {
                     if (closedUnit.AdsUnitsData.type == (int)AdsType.Video)
                     {
