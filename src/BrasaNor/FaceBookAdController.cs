@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using AudienceNetwork;
-using BrasaNor;
 
 namespace BrasaNor
 {

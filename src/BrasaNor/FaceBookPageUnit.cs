@@ -1,6 +1,5 @@
 using AudienceNetwork;
 using UnityEngine;
-using BrasaNor;
 
 namespace BrasaNor
 {

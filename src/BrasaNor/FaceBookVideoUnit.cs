@@ -1,8 +1,6 @@
 using AudienceNetwork;
 using UnityEngine;
 using System;
-using BrasaNor;
-using Object = UnityEngine.Object;
 
 namespace BrasaNor
 {
